@@ -265,6 +265,11 @@ namespace BK0711
         /// <remarks></remarks>
         private void sub画面初期化()
         {
+            txtDate.Text = Strings.Format(DateAndTime.Now, "yyyy/MM/dd");
+            txtTenpoFrom.Text = Conversions.ToString(ModBK0711_Main.gudt項目Data[1].mlngInitFrom);
+            txtTenpoTo.Text = Conversions.ToString(ModBK0711_Main.gudt項目Data[1].mlngInitTo);
+            sub店舗設定();
+            sub一覧設定(dgvBumon, ModBK0711_Main.gobjBumon.fnc部門一覧_get(ModBK0711_Main.gintIni会社), "TA_FLAG");
         }
 
         /// <summary>

@@ -1,13 +1,195 @@
 using System;
 using System.Data;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
+using Npgsql;
 
 namespace BK0711
 {
 	public partial class mFrmBK0711 : Form
 	{
+		private const int C_担当者 = 11;
+		private const int C_レポート = 14;
+		private const int C_レジ = 15;
+		private const int C_F設定 = 17;
+
+		private NpgsqlTransaction mtrnOracle;
+		private cls共通.mclsXml画面定義 mXml画面定義;
+		private string mstrCommand;
+
+		private void mFrmBK0711_Load(object sender, EventArgs e)
+		{
+			using (var objStream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BK0711.xml")))
+			{
+				mXml画面定義 = (cls共通.mclsXml画面定義)new XmlSerializer(typeof(cls共通.mclsXml画面定義)).Deserialize(objStream);
+			}
+			mstrCommand = Interaction.Command();
+			subXml_to_項目Data();
+			// 起動コマンドの1番目は担当者コード
+			ModBK0711_Main.gFrmプリント範囲.CntHP.mcntHP_NAME[8] = ModBK0711_Main.gudtCommandData[1].mstrConnand;
+			Text = ModBK0711_Main.gudt項目Data[0].mstrName;
+			subgdtbMain_New_Set();
+			subgdtbBumonG_New_Set();
+			sub画面初期化();
+		}
+
+		private void mFrmBK0711_KeyDown(object sender, KeyEventArgs e)
+		{
+			switch (e.KeyCode)
+			{
+				case Keys.F10:
+					sub更新実行処理();
+					break;
+				case Keys.F12:
+					Close();
+					break;
+			}
+		}
+
+		// 店舗設定：店舗マスターを一覧に読込
+		private void sub店舗設定()
+		{
+			sub一覧設定(dgvTenpo, ModBK0711_Main.gobjTenpo.fnc店舗一覧_get(ModBK0711_Main.gintIni会社), "TANA_FLAG");
+		}
+
+		// 一覧にマスターを表示し、strFlag の列だけ入力可にする
+		private void sub一覧設定(DataGridView dgv, DataTable tbl, string strFlag)
+		{
+			dgv.DataSource = tbl;
+			foreach (DataGridViewColumn objCol in dgv.Columns)
+			{
+				objCol.ReadOnly = objCol.Name != strFlag;
+			}
+		}
+
+		// 0 = 実行可、1 = 対象店舗なし、2 = 対象部門なし
+		private int Fnc実行前条件チェック()
+		{
+			dgvTenpo.EndEdit();
+			dgvBumon.EndEdit();
+			if (!dgvTenpo.Rows.Cast<DataGridViewRow>().Any(r => Conversions.ToInteger(r.Cells["TANA_FLAG"].Value) == 1))
+			{
+				return 1;
+			}
+			if (!dgvBumon.Rows.Cast<DataGridViewRow>().Any(r => Conversions.ToInteger(r.Cells["TA_FLAG"].Value) >= 1 & Conversions.ToInteger(r.Cells["TA_FLAG"].Value) <= 4))
+			{
+				return 2;
+			}
+			return 0;
+		}
+
+		private void sub店舗設定_To_gdtbTenpo()
+		{
+			ModBK0711_Main.gdtbTenpo.Dispose();
+			ModBK0711_Main.gdtbTenpo = new DataTable();
+			ModBK0711_Main.gdtbTenpo.Columns.Add("TENPOCD", typeof(int));
+			ModBK0711_Main.gdtbTenpo.Columns.Add("TANA_FLAG", typeof(int));
+			foreach (DataGridViewRow objRow in dgvTenpo.Rows)
+			{
+				ModBK0711_Main.gdtbTenpo.Rows.Add(objRow.Cells["TENPOCD"].Value, objRow.Cells["TANA_FLAG"].Value);
+			}
+		}
+
+		private void sub部門設定_To_gdtbBumon()
+		{
+			ModBK0711_Main.gdtbBumon.Dispose();
+			ModBK0711_Main.gdtbBumon = new DataTable();
+			ModBK0711_Main.gdtbBumon.PrimaryKey = new DataColumn[] { ModBK0711_Main.gdtbBumon.Columns.Add("BUMON", typeof(int)) };
+			ModBK0711_Main.gdtbBumon.Columns.Add("TA_FLAG", typeof(int));
+			foreach (DataGridViewRow objRow in dgvBumon.Rows)
+			{
+				ModBK0711_Main.gdtbBumon.Rows.Add(objRow.Cells["BUMON"].Value, objRow.Cells["TA_FLAG"].Value);
+			}
+		}
+
+		// 棚卸対象（TANA_FLAG 1）の店舗コード
+		private int[] Fnc対象店舗取得()
+		{
+			return ModBK0711_Main.gdtbTenpo.Select("TANA_FLAG = 1").Select(r => Conversions.ToInteger(r["TENPOCD"])).ToArray();
+		}
+
+		// 棚卸管理：対象店舗の棚卸日付と期首日付（トランザクションの前に書込）
+		private bool Fnc棚卸管理設定()
+		{
+			var objT = ModBK0711_Main.gobjTanakan;
+			return Fnc対象店舗取得().All(intTenpo => objT.Fnc棚卸管理_Set(ModBK0711_Main.gintIni会社, intTenpo, ModBK0711_Main.gintDate, ModBK0711_Main.gintDateK));
+		}
+
+		// 前回棚卸削除：対象店舗の同じ棚卸日付の在庫ＴＲ（トランザクションの前に削除）
+		private bool Fnc前回棚卸削除()
+		{
+			var objZ = ModBK0711_Main.gobjZaitz;
+			return Fnc対象店舗取得().All(intTenpo =>
+			{
+				objZ.sub在庫ＴＲ_clear();
+				objZ.mintZKAISYA = ModBK0711_Main.gintIni会社;
+				objZ.mintZSDATE = ModBK0711_Main.gintDate;
+				objZ.mintZTENPO = intTenpo;
+				return objZ.Fnc在庫ＴＲ_Delete();
+			});
+		}
+
+		/// <summary>
+		/// 棚卸在庫
+		/// </summary>
+		private bool Fnc棚卸在庫取得_Main()
+		{
+			bool blnReturn = true;
+			var mFrm集計 = ModBK0711_Main.gFrm集計明細;
+			mFrm集計.subPara_new();
+			mFrm集計.gintDataTableNo = 1;
+			mFrm集計.gintBaraType = 1;
+			mFrm集計.gPara基本[3].intGroup = 0;
+			mFrm集計.gPara基本[6].intGroup = 1;
+			mFrm集計.gPara基本[10].intGroup = 2;
+			mFrm集計.gPara基本[1].blnWhereFlag = true;
+			mFrm集計.gPara基本[1].lngFrom = ModBK0711_Main.gintDate;
+			mFrm集計.gPara基本[1].lngTo = ModBK0711_Main.gintDate;
+			mFrm集計.gPara基本[3].blnWhereFlag = true;
+			mFrm集計.gPara基本[3].lngFrom = Conversions.ToInteger(txtTenpoFrom.Text);
+			mFrm集計.gPara基本[3].lngTo = Conversions.ToInteger(txtTenpoTo.Text);
+			// 棚卸在庫
+			mFrm集計.gPara取得[42].blnGetFlag = true;
+			mFrm集計.gPara取得[42].intTotal41 = 1;
+			mFrm集計.gPara明細[1].blnGetFlag = true;
+			mFrm集計.gPara明細[2].blnGetFlag = true;
+			mFrm集計.gPara明細[3].blnGetFlag = true;
+			mFrm集計.gPara明細[C_レジ].blnGetFlag = true;
+
+			mFrm集計.ShowDialog();
+			if (!mFrm集計.gblnCancel)
+			{
+				SubDtbTable_To_GdtbMain(4);
+			}
+			else
+			{
+				blnReturn = false;
+			}
+
+			mFrm集計 = null;
+
+			return blnReturn;
+		}
+
+		// 棚卸履歴：対象店舗ごとに1行（mtrnOracle の中で）
+		private bool Fnc棚卸履歴セット()
+		{
+			var objT = ModBK0711_Main.gobjTanakan;
+			objT.mtrnOracle = mtrnOracle;
+			long lngTanto = Conversions.ToLong(ModBK0711_Main.gFrmプリント範囲.CntHP.mcntHP_NAME[8]);
+			return Fnc対象店舗取得().All(intTenpo => objT.Fnc棚卸履歴_Insert(ModBK0711_Main.gintIni会社, intTenpo, ModBK0711_Main.gintDate, lngTanto, ModBK0711_Main.gintIni端末, ModBK0711_Main.gstrPGMID));
+		}
+
+		// 店舗の棚卸日付更新（mtrnOracle の中で）
+		private bool FncTenpo_更新終了_set()
+		{
+			return Fnc対象店舗取得().All(intTenpo => ModBK0711_Main.gobjTenpo.Fnc棚卸日付_Update(ModBK0711_Main.gintIni会社, intTenpo, ModBK0711_Main.gintDate));
+		}
+
 		private void subXml_to_項目Data()
 		{
 			// This value is overwritten by the title definition's mintHome when slot 0 is loaded
