@@ -766,7 +766,7 @@ namespace BK0711
                     if (blnReturn)
                     {
                         // Commit happens only when every step succeeded. The failure branch
-                        // neither commits nor rolls back mtrnOracle.
+                        // rolls back a transaction begun in this run.
                         mtrnOracle.Commit();
                         strMsg = "棚卸更新処理は正常終了しました。";
                         dlgAns = MessageBox.Show(strMsg, "確認", MessageBoxButtons.OK);
@@ -775,6 +775,11 @@ namespace BK0711
                     }
                     else
                     {
+                        // A committed transaction of an earlier run is complete and left alone.
+                        if (mtrnOracle != null && !mtrnOracle.IsCompleted)
+                        {
+                            mtrnOracle.Rollback();
+                        }
                         strMsg = "棚卸更新処理は異常終了しました。";
                         dlgAns = MessageBox.Show(strMsg, "警告", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                     }

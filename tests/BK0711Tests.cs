@@ -233,5 +233,26 @@ namespace BK0711.Tests
 			}
 			Assert.Empty(FncZaitz());
 		}
+
+		[Fact]
+		public void 更新実行_書込失敗はロールバックし次の実行は成功()
+		{
+			subTestData();
+			Db("INSERT INTO ZAITZ (KAISYA, SDATE, TENPO, BUMON, JAN, MKUBN, TAKOSU) VALUES (1, 20250331, 902, 91, 9100000000011, 0, 99)");
+			using (var frm = FncOpen(901))
+			{
+				Assert.Equal("棚卸更新処理は異常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.OK, DialogResult.OK).Last());
+				Assert.Equal(new[] { "902,91,9100000000011,0,0,0,0,0,0,99,0,0,0,0,,0,0,0,,,0," }, FncZaitz());
+				Assert.Equal(0L, FncCount("TANARIREKI WHERE KAISYA = 1 AND " + C_Stores));
+				Assert.Equal(0L, FncCount("TENPO WHERE KAISYA = 1 AND TANA_DATE <> 0 AND CD IN (901, 902)"));
+
+				foreach (DataGridViewRow objRow in ((DataGridView)Field(frm, "dgvTenpo")).Rows)
+				{
+					objRow.Cells["TANA_FLAG"].Value = Convert.ToInt32(objRow.Cells["TENPOCD"].Value) >= 901 ? 1 : 0;
+				}
+				Assert.Equal("棚卸更新処理は正常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.OK, DialogResult.OK).Last());
+				Assert.Equal(4, FncZaitz().Count);
+			}
+		}
 	}
 }
