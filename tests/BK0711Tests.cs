@@ -252,6 +252,8 @@ namespace BK0711.Tests
 				}
 				Assert.Equal("棚卸更新処理は正常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.OK, DialogResult.OK).Last());
 				Assert.Equal(4, FncZaitz().Count);
+				// A cancelled run after a committed one leaves that transaction alone.
+				Assert.Equal("棚卸更新処理は異常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.Cancel, DialogResult.OK).Last());
 			}
 		}
 	}
