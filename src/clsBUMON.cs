@@ -10,9 +10,7 @@ namespace clsBUMON
 		{
 			public int mintKAISYA;
 			public int mintCD;
-			public string mstrNAME;
 			public decimal mdecGENKARITU;
-			public int mintTA_FLAG;
 		}
 
 		public udtBUMON[] mudtBUMON = new udtBUMON[1];
@@ -31,7 +29,7 @@ namespace clsBUMON
 		// mudtBUMON[0] の会社・コードで1件読込
 		public bool fnc部門_get()
 		{
-			using (var cmd = new NpgsqlCommand("SELECT NAME, GENKARITU, TA_FLAG FROM BUMON WHERE KAISYA = @KAISYA AND CD = @CD", mcnn))
+			using (var cmd = new NpgsqlCommand("SELECT GENKARITU FROM BUMON WHERE KAISYA = @KAISYA AND CD = @CD", mcnn))
 			{
 				cmd.Parameters.AddWithValue("KAISYA", mudtBUMON[0].mintKAISYA);
 				cmd.Parameters.AddWithValue("CD", mudtBUMON[0].mintCD);
@@ -41,9 +39,7 @@ namespace clsBUMON
 					{
 						return false;
 					}
-					mudtBUMON[0].mstrNAME = rdr.GetString(0);
-					mudtBUMON[0].mdecGENKARITU = rdr.GetDecimal(1);
-					mudtBUMON[0].mintTA_FLAG = rdr.GetInt32(2);
+					mudtBUMON[0].mdecGENKARITU = rdr.GetDecimal(0);
 				}
 			}
 			return true;

@@ -34,7 +34,6 @@ namespace cls共通
 		public int mintEndDate;
 		// 月度（yyyyMM）
 		public int mintStart年月;
-		public int mintEnd年月;
 		// 年度開始日（yyyyMMdd）
 		public int mintStart年日付;
 
@@ -42,7 +41,6 @@ namespace cls共通
 		public bool Fnc日付範囲取得()
 		{
 			mintStart年月 = Fnc月度取得(mintStartDate);
-			mintEnd年月 = Fnc月度取得(mintEndDate);
 			return true;
 		}
 
