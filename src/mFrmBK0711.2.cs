@@ -693,6 +693,10 @@ namespace BK0711
                     sub部門設定_To_gdtbBumon();
                     CntFP.mcntFPintPbar[1] = 3;
                     CntFP.cntsubFP_Disp(6);
+                    // The transaction begins before the first write. The count control, the
+                    // deletion of the previous count, the stock records, the history and the store
+                    // end mark then share one commit.
+                    mtrnOracle = ModBK0711_Main.mcnnMate.BeginTransaction();
                     blnReturn = Fnc棚卸管理設定();
                     CntFP.mcntFPintPbar[1] = 4;
                     CntFP.cntsubFP_Disp(6);
@@ -729,10 +733,6 @@ namespace BK0711
                                     blnReturn = Fnc売価還元_Main();
                                     CntFP.mcntFPintPbar[1] = 10;
                                     CntFP.cntsubFP_Disp(6);
-                                    // The transaction begins after the ratios are computed and
-                                    // before the first write. The stock records, the history and
-                                    // the store end mark then share one commit.
-                                    mtrnOracle = ModBK0711_Main.mcnnMate.BeginTransaction();
                                     if (blnReturn)
                                     {
                                         blnReturn = Fnc在庫ＴＲ作成処理();
@@ -766,7 +766,7 @@ namespace BK0711
                     if (blnReturn)
                     {
                         // Commit happens only when every step succeeded. The failure branch
-                        // rolls back a transaction begun in this run.
+                        // rolls back the run's transaction.
                         mtrnOracle.Commit();
                         strMsg = "棚卸更新処理は正常終了しました。";
                         dlgAns = MessageBox.Show(strMsg, "確認", MessageBoxButtons.OK);
@@ -775,11 +775,7 @@ namespace BK0711
                     }
                     else
                     {
-                        // A committed transaction of an earlier run is complete and left alone.
-                        if (mtrnOracle != null && !mtrnOracle.IsCompleted)
-                        {
-                            mtrnOracle.Rollback();
-                        }
+                        mtrnOracle.Rollback();
                         strMsg = "棚卸更新処理は異常終了しました。";
                         dlgAns = MessageBox.Show(strMsg, "警告", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                     }

@@ -112,14 +112,14 @@ namespace BK0711
 			return ModBK0711_Main.gdtbTenpo.Select("TANA_FLAG = 1").Select(r => Conversions.ToInteger(r["TENPOCD"])).ToArray();
 		}
 
-		// 棚卸管理：対象店舗の棚卸日付と期首日付（トランザクションの前に書込）
+		// 棚卸管理：対象店舗の棚卸日付と期首日付（mtrnOracle の中で）
 		private bool Fnc棚卸管理設定()
 		{
 			var objT = ModBK0711_Main.gobjTanakan;
 			return Fnc対象店舗取得().All(intTenpo => objT.Fnc棚卸管理_Set(ModBK0711_Main.gintIni会社, intTenpo, ModBK0711_Main.gintDate, ModBK0711_Main.gintDateK));
 		}
 
-		// 前回棚卸削除：対象店舗の同じ棚卸日付の在庫ＴＲ（トランザクションの前に削除）
+		// 前回棚卸削除：対象店舗の同じ棚卸日付の在庫ＴＲ（mtrnOracle の中で）
 		private bool Fnc前回棚卸削除()
 		{
 			var objZ = ModBK0711_Main.gobjZaitz;

@@ -244,6 +244,7 @@ namespace BK0711.Tests
 				Assert.Equal("棚卸更新処理は異常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.OK, DialogResult.OK).Last());
 				Assert.Equal(new[] { "902,91,9100000000011,0,0,0,0,0,0,99,0,0,0,0,,0,0,0,,,0," }, FncZaitz());
 				Assert.Equal(0L, FncCount("TANARIREKI WHERE KAISYA = 1 AND " + C_Stores));
+				Assert.Equal(0L, FncCount("TANAKAN WHERE KAISYA = 1 AND " + C_Stores));
 				Assert.Equal(0L, FncCount("TENPO WHERE KAISYA = 1 AND TANA_DATE <> 0 AND CD IN (901, 902)"));
 
 				foreach (DataGridViewRow objRow in ((DataGridView)Field(frm, "dgvTenpo")).Rows)
@@ -252,8 +253,9 @@ namespace BK0711.Tests
 				}
 				Assert.Equal("棚卸更新処理は正常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.OK, DialogResult.OK).Last());
 				Assert.Equal(4, FncZaitz().Count);
-				// A cancelled run after a committed one leaves that transaction alone.
+				// A cancelled run after a committed one keeps what that one wrote.
 				Assert.Equal("棚卸更新処理は異常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.Cancel, DialogResult.OK).Last());
+				Assert.Equal(4, FncZaitz().Count);
 			}
 		}
 	}
