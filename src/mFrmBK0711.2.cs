@@ -287,6 +287,7 @@ namespace BK0711
             DataRow rowM;
             var objZAITZ = ModBK0711_Main.gobjZaitz;
             objZAITZ.mtrnOracle = mtrnOracle;
+            int[] aint対象店舗 = Fnc対象店舗取得();
             for (intI = 0; intI <= intCnt - 1; intI++)
             {
                 rowM = ModBK0711_Main.gdtbMain.Rows[intI];
@@ -297,9 +298,10 @@ namespace BK0711
                 objZAITZ.mintZBUMON = Conversions.ToInteger(rowM["BUMON"]);
                 objZAITZ.mlngZJAN = Conversions.ToLong(rowM["JAN"]);
                 objZAITZ.mintZMKUBN = Conversions.ToInteger(rowM["MKUBN"]);
-                // The department's TA_FLAG decides the counted-stock fields. Mode 4 skips the
-                // record entirely, so no stock record is written for that row.
-                if (Fnc棚卸判定設定(rowM, objZAITZ.mintZBUMON) != 4)
+                // Only stores marked with TANA_FLAG 1 get stock records. The department's
+                // TA_FLAG decides the counted-stock fields. Mode 4 skips the record entirely, so
+                // no stock record is written for that row.
+                if (Array.IndexOf(aint対象店舗, objZAITZ.mintZTENPO) >= 0 && Fnc棚卸判定設定(rowM, objZAITZ.mintZBUMON) != 4)
                 {
                     objZAITZ.mdecZTYKosu = Conversions.ToDecimal(rowM["TYKOSU"]);
                     // Conversion.Int drops the fraction from each amount, rounding toward negative

@@ -238,20 +238,28 @@ namespace BK0711.Tests
 		public void 更新実行_書込失敗はロールバックし次の実行は成功()
 		{
 			subTestData();
+			// Store 902 is not marked: its record of the count date is neither deleted nor written.
+			string strRow902 = "902,91,9100000000011,0,0,0,0,0,0,99,0,0,0,0,,0,0,0,,,0,";
 			Db("INSERT INTO ZAITZ (KAISYA, SDATE, TENPO, BUMON, JAN, MKUBN, TAKOSU) VALUES (1, 20250331, 902, 91, 9100000000011, 0, 99)");
 			using (var frm = FncOpen(901))
 			{
-				Assert.Equal("棚卸更新処理は異常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.OK, DialogResult.OK).Last());
-				Assert.Equal(new[] { "902,91,9100000000011,0,0,0,0,0,0,99,0,0,0,0,,0,0,0,,,0," }, FncZaitz());
+				// The history of store 901 fails to write, after its stock records.
+				Db("ALTER TABLE TANARIREKI DROP CONSTRAINT IF EXISTS TANARIREKI_TEST; ALTER TABLE TANARIREKI ADD CONSTRAINT TANARIREKI_TEST CHECK (TENPO <> 901) NOT VALID");
+				try
+				{
+					Assert.Equal("棚卸更新処理は異常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.OK, DialogResult.OK).Last());
+				}
+				finally
+				{
+					Db("SET lock_timeout = 5000; ALTER TABLE TANARIREKI DROP CONSTRAINT TANARIREKI_TEST");
+				}
+				Assert.Equal(new[] { strRow902 }, FncZaitz());
 				Assert.Equal(0L, FncCount("TANARIREKI WHERE KAISYA = 1 AND " + C_Stores));
 				Assert.Equal(0L, FncCount("TANAKAN WHERE KAISYA = 1 AND " + C_Stores));
 				Assert.Equal(0L, FncCount("TENPO WHERE KAISYA = 1 AND TANA_DATE <> 0 AND CD IN (901, 902)"));
 
-				foreach (DataGridViewRow objRow in ((DataGridView)Field(frm, "dgvTenpo")).Rows)
-				{
-					objRow.Cells["TANA_FLAG"].Value = Convert.ToInt32(objRow.Cells["TENPOCD"].Value) >= 901 ? 1 : 0;
-				}
 				Assert.Equal("棚卸更新処理は正常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.OK, DialogResult.OK).Last());
+				Assert.Contains(strRow902, FncZaitz());
 				Assert.Equal(4, FncZaitz().Count);
 				// A cancelled run after a committed one keeps what that one wrote.
 				Assert.Equal("棚卸更新処理は異常終了しました。", FncRun(frm, DialogResult.Yes, DialogResult.Cancel, DialogResult.OK).Last());
