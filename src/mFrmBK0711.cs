@@ -116,6 +116,7 @@ namespace BK0711
 		private bool Fnc棚卸管理設定()
 		{
 			var objT = ModBK0711_Main.gobjTanakan;
+			objT.mtrnOracle = mtrnOracle;
 			return Fnc対象店舗取得().All(intTenpo => objT.Fnc棚卸管理_Set(ModBK0711_Main.gintIni会社, intTenpo, ModBK0711_Main.gintDate, ModBK0711_Main.gintDateK));
 		}
 
@@ -123,6 +124,7 @@ namespace BK0711
 		private bool Fnc前回棚卸削除()
 		{
 			var objZ = ModBK0711_Main.gobjZaitz;
+			objZ.mtrnOracle = mtrnOracle;
 			return Fnc対象店舗取得().All(intTenpo =>
 			{
 				objZ.sub在庫ＴＲ_clear();
