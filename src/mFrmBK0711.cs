@@ -15,7 +15,6 @@ namespace BK0711
 		private const int C_担当者 = 11;
 		private const int C_レポート = 14;
 		private const int C_レジ = 15;
-		private const int C_F設定 = 17;
 
 		private NpgsqlTransaction mtrnOracle;
 		private cls共通.mclsXml画面定義 mXml画面定義;
@@ -311,8 +310,7 @@ namespace BK0711
 		private void sub帳票ヘッダー項目定義変換処理(string[] strData, int intI)
 		{
 			// Index 0 is never read. Definitions need at least 31 comma-separated values, or the
-			// indexing throws IndexOutOfRangeException. The C_ constants stand in for the
-			// positions they replace, so their values must match those positions.
+			// indexing throws IndexOutOfRangeException.
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm1 = strData[1];
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm2 = strData[2];
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm3 = strData[3];
@@ -323,13 +321,13 @@ namespace BK0711
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm8 = strData[8];
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm9 = strData[9];
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm10 = strData[10];
-			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm11 = strData[C_担当者];
+			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm11 = strData[11];
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm12 = strData[12];
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm13 = strData[13];
-			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm14 = strData[C_レポート];
-			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm15 = strData[C_レジ];
+			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm14 = strData[14];
+			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm15 = strData[15];
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm16 = strData[16];
-			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm17 = strData[C_F設定];
+			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm17 = strData[17];
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm18 = strData[18];
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm19 = strData[19];
 			ModBK0711_Main.gudt帳票ヘッダー項目Data[intI].mstrHeaderNm20 = strData[20];
@@ -359,13 +357,13 @@ namespace BK0711
 			ModBK0711_Main.gudtチェックボックス項目Data[intI].mintchkNm1_X = Conversions.ToInteger(strData[8]);
 			ModBK0711_Main.gudtチェックボックス項目Data[intI].mintchkNm1_Y = Conversions.ToInteger(strData[9]);
 			ModBK0711_Main.gudtチェックボックス項目Data[intI].mstrchkNm1 = strData[10];
-			ModBK0711_Main.gudtチェックボックス項目Data[intI].mblnchkNm2Flag = Conversions.ToBoolean(strData[C_担当者]);
+			ModBK0711_Main.gudtチェックボックス項目Data[intI].mblnchkNm2Flag = Conversions.ToBoolean(strData[11]);
 			ModBK0711_Main.gudtチェックボックス項目Data[intI].mintchkNm2_X = Conversions.ToInteger(strData[12]);
 			ModBK0711_Main.gudtチェックボックス項目Data[intI].mintchkNm2_Y = Conversions.ToInteger(strData[13]);
-			ModBK0711_Main.gudtチェックボックス項目Data[intI].mstrchkNm2 = strData[C_レポート];
-			ModBK0711_Main.gudtチェックボックス項目Data[intI].mblnchkNm3Flag = Conversions.ToBoolean(strData[C_レジ]);
+			ModBK0711_Main.gudtチェックボックス項目Data[intI].mstrchkNm2 = strData[14];
+			ModBK0711_Main.gudtチェックボックス項目Data[intI].mblnchkNm3Flag = Conversions.ToBoolean(strData[15]);
 			ModBK0711_Main.gudtチェックボックス項目Data[intI].mintchkNm3_X = Conversions.ToInteger(strData[16]);
-			ModBK0711_Main.gudtチェックボックス項目Data[intI].mintchkNm3_Y = Conversions.ToInteger(strData[C_F設定]);
+			ModBK0711_Main.gudtチェックボックス項目Data[intI].mintchkNm3_Y = Conversions.ToInteger(strData[17]);
 			ModBK0711_Main.gudtチェックボックス項目Data[intI].mstrchkNm3 = strData[18];
 			ModBK0711_Main.gudtチェックボックス項目Data[intI].mblnchkNm4Flag = Conversions.ToBoolean(strData[19]);
 			ModBK0711_Main.gudtチェックボックス項目Data[intI].mintchkNm4_X = Conversions.ToInteger(strData[20]);
@@ -394,13 +392,13 @@ namespace BK0711
 			ModBK0711_Main.gudtラジオボックス項目Data[intI].mintchkNm1_X = Conversions.ToInteger(strData[8]);
 			ModBK0711_Main.gudtラジオボックス項目Data[intI].mintchkNm1_Y = Conversions.ToInteger(strData[9]);
 			ModBK0711_Main.gudtラジオボックス項目Data[intI].mstrchkNm1 = strData[10];
-			ModBK0711_Main.gudtラジオボックス項目Data[intI].mblnchkNm2Flag = Conversions.ToBoolean(strData[C_担当者]);
+			ModBK0711_Main.gudtラジオボックス項目Data[intI].mblnchkNm2Flag = Conversions.ToBoolean(strData[11]);
 			ModBK0711_Main.gudtラジオボックス項目Data[intI].mintchkNm2_X = Conversions.ToInteger(strData[12]);
 			ModBK0711_Main.gudtラジオボックス項目Data[intI].mintchkNm2_Y = Conversions.ToInteger(strData[13]);
-			ModBK0711_Main.gudtラジオボックス項目Data[intI].mstrchkNm2 = strData[C_レポート];
-			ModBK0711_Main.gudtラジオボックス項目Data[intI].mblnchkNm3Flag = Conversions.ToBoolean(strData[C_レジ]);
+			ModBK0711_Main.gudtラジオボックス項目Data[intI].mstrchkNm2 = strData[14];
+			ModBK0711_Main.gudtラジオボックス項目Data[intI].mblnchkNm3Flag = Conversions.ToBoolean(strData[15]);
 			ModBK0711_Main.gudtラジオボックス項目Data[intI].mintchkNm3_X = Conversions.ToInteger(strData[16]);
-			ModBK0711_Main.gudtラジオボックス項目Data[intI].mintchkNm3_Y = Conversions.ToInteger(strData[C_F設定]);
+			ModBK0711_Main.gudtラジオボックス項目Data[intI].mintchkNm3_Y = Conversions.ToInteger(strData[17]);
 			ModBK0711_Main.gudtラジオボックス項目Data[intI].mstrchkNm3 = strData[18];
 			ModBK0711_Main.gudtラジオボックス項目Data[intI].mblnchkNm4Flag = Conversions.ToBoolean(strData[19]);
 			ModBK0711_Main.gudtラジオボックス項目Data[intI].mintchkNm4_X = Conversions.ToInteger(strData[20]);
@@ -430,14 +428,14 @@ namespace BK0711
 			ModBK0711_Main.gudt項目Data[intI].mintHome = Conversions.ToInteger(strData[8]);
 			ModBK0711_Main.gudt項目Data[intI].mintOrder = Conversions.ToInteger(strData[9]);
 			ModBK0711_Main.gudt項目Data[intI].mintNoteFlag = Conversions.ToInteger(strData[10]);
-			ModBK0711_Main.gudt項目Data[intI].mstrNoteContents = strData[C_担当者];
+			ModBK0711_Main.gudt項目Data[intI].mstrNoteContents = strData[11];
 			ModBK0711_Main.gudt項目Data[intI].mintToTxtFlag = Conversions.ToInteger(strData[12]);
 			// The initial from and to values are parsed as Long so large code ranges fit.
 			ModBK0711_Main.gudt項目Data[intI].mlngInitFrom = Conversions.ToLong(strData[13]);
-			ModBK0711_Main.gudt項目Data[intI].mlngInitTo = Conversions.ToLong(strData[C_レポート]);
-			ModBK0711_Main.gudt項目Data[intI].mintNnsMaxByte = Conversions.ToInteger(strData[C_レジ]);
+			ModBK0711_Main.gudt項目Data[intI].mlngInitTo = Conversions.ToLong(strData[14]);
+			ModBK0711_Main.gudt項目Data[intI].mintNnsMaxByte = Conversions.ToInteger(strData[15]);
 			ModBK0711_Main.gudt項目Data[intI].mintCopyFlag = Conversions.ToInteger(strData[16]);
-			ModBK0711_Main.gudt項目Data[intI].mstrMemo1 = strData[C_F設定];
+			ModBK0711_Main.gudt項目Data[intI].mstrMemo1 = strData[17];
 			ModBK0711_Main.gudt項目Data[intI].mstrMemo2 = strData[18];
 		}
 

@@ -611,8 +611,8 @@ namespace BK0711
             mFrm集計.gPara取得[10].intTotal41 = 1;
 
             // 累積ロス
-            mFrm集計.gPara取得[C_担当者].blnGetFlag = true;
-            mFrm集計.gPara取得[C_担当者].intTotal41 = -1;
+            mFrm集計.gPara取得[11].blnGetFlag = true;
+            mFrm集計.gPara取得[11].intTotal41 = -1;
             mFrm集計.gPara明細[1].blnGetFlag = true;
             mFrm集計.gPara明細[2].blnGetFlag = true;
             mFrm集計.gPara明細[3].blnGetFlag = true;
@@ -738,7 +738,7 @@ namespace BK0711
                                     if (blnReturn)
                                     {
                                         blnReturn = Fnc在庫ＴＲ作成処理();
-                                        CntFP.mcntFPintPbar[1] = C_担当者;
+                                        CntFP.mcntFPintPbar[1] = 11;
                                         CntFP.cntsubFP_Disp(6);
                                         if (blnReturn)
                                         {
