@@ -35,7 +35,7 @@ namespace BK0711
 
 		public struct udtCommandData
 		{
-			public string mstrConnand;
+			public string mstrCommand;
 		}
 
 		public struct udt帳票ヘッダー項目Data

@@ -29,7 +29,7 @@ namespace BK0711
 			mstrCommand = Interaction.Command();
 			subXml_to_項目Data();
 			// 起動コマンドの1番目は担当者コード
-			ModBK0711_Main.gFrmプリント範囲.CntHP.mcntHP_NAME[8] = ModBK0711_Main.gudtCommandData[1].mstrConnand;
+			ModBK0711_Main.gFrmプリント範囲.CntHP.mcntHP_NAME[8] = ModBK0711_Main.gudtCommandData[1].mstrCommand;
 			Text = ModBK0711_Main.gudt項目Data[0].mstrName;
 			subgdtbMain_New_Set();
 			subgdtbBumonG_New_Set();
@@ -289,19 +289,19 @@ namespace BK0711
 				switch (i)
 				{
 					case 0:
-						ModBK0711_Main.gudtCommandData[1].mstrConnand = strData[0];
+						ModBK0711_Main.gudtCommandData[1].mstrCommand = strData[0];
 						break;
 					case 1:
-						ModBK0711_Main.gudtCommandData[2].mstrConnand = strData[1];
+						ModBK0711_Main.gudtCommandData[2].mstrCommand = strData[1];
 						break;
 					case 2:
-						ModBK0711_Main.gudtCommandData[3].mstrConnand = strData[2];
+						ModBK0711_Main.gudtCommandData[3].mstrCommand = strData[2];
 						break;
 					case 3:
-						ModBK0711_Main.gudtCommandData[4].mstrConnand = strData[3];
+						ModBK0711_Main.gudtCommandData[4].mstrCommand = strData[3];
 						break;
 					case 4:
-						ModBK0711_Main.gudtCommandData[5].mstrConnand = strData[4];
+						ModBK0711_Main.gudtCommandData[5].mstrCommand = strData[4];
 						break;
 				}
 			}
@@ -441,44 +441,44 @@ namespace BK0711
 
 		private void SubDtbTable_To_GdtbMain(int intType)
 		{
-			DataRow RowNum = default(DataRow);
-			int row = 0;
+			DataRow rowOut = default(DataRow);
+			int intRow = 0;
 			// 行カウンタ
-			int Row_Max = 0;
+			int intRowMax = 0;
 
 			Frm集計明細.mFrm集計明細 frmObjFrom = ModBK0711_Main.gFrm集計明細;
 
-			Row_Max = frmObjFrom.gudtOutTable_1.Rows.Count;
+			intRowMax = frmObjFrom.gudtOutTable_1.Rows.Count;
 			// Every row of gudtOutTable_1 is applied. Types 1 and 2 add to gdtbBumonG, and types 3
 			// and 4 add to gdtbMain. Any other type reads the rows but changes nothing. Running
 			// the same type twice counts the amounts twice.
-			int endIndex = Row_Max - 1;
-			for (row = 0; row <= endIndex; row++)
+			int endIndex = intRowMax - 1;
+			for (intRow = 0; intRow <= endIndex; intRow++)
 			{
 
-				RowNum = frmObjFrom.gudtOutTable_1.Rows[row];
+				rowOut = frmObjFrom.gudtOutTable_1.Rows[intRow];
 
 				switch (intType)
 				{
 
 					// 製品在庫情報
 					case 1:
-						subRowData_Bumon_Syori(intType, RowNum);
+						subRowData_Bumon_Syori(intType, rowOut);
 
 						// 仕入情報
 						break;
 					case 2:
-						subRowData_Bumon_Syori(intType, RowNum);
+						subRowData_Bumon_Syori(intType, rowOut);
 
 						// 中分類
 						break;
 					case 3:
-						subRowData_Main_Syori(intType, RowNum);
+						subRowData_Main_Syori(intType, rowOut);
 
 						// 商品
 						break;
 					case 4:
-						subRowData_Main_Syori(intType, RowNum);
+						subRowData_Main_Syori(intType, rowOut);
 
 						break;
 				}

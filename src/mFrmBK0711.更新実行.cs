@@ -330,46 +330,46 @@ namespace BK0711
 
             return blnReturn;
         }
-        private int Fnc棚卸判定設定(DataRow mRow, int intBumon)
+        private int Fnc棚卸判定設定(DataRow rowM, int intBumon)
         {
             // intRetuTana is never assigned after this line. The mode is what the method returns.
             int intRetuTana = 0;
-            int intTAFlan;
-            object[] aobKey = new object[1];
+            int intTAFlag;
+            object[] aobjKey = new object[1];
             DataRow rowB;
             var objZAITZ = ModBK0711_Main.gobjZaitz;
-            aobKey[0] = intBumon;
-            rowB = ModBK0711_Main.gdtbBumon.Rows.Find(aobKey);
+            aobjKey[0] = intBumon;
+            rowB = ModBK0711_Main.gdtbBumon.Rows.Find(aobjKey);
             // A department missing from gdtbBumon counts as mode 1, but its counted fields are not
             // set here. They keep the values left by sub在庫ＴＲ_clear.
             if (rowB is null)
             {
-                intTAFlan = 1;
+                intTAFlag = 1;
             }
             else
             {
-                intTAFlan = Conversions.ToInteger(rowB["TA_FLAG"]);
-                switch (intTAFlan)
+                intTAFlag = Conversions.ToInteger(rowB["TA_FLAG"]);
+                switch (intTAFlag)
                 {
                     // Mode 1 uses counted stock (TA*). Mode 2 copies book stock (TY*) into the
                     // counted fields. Mode 3 writes zero counted stock.
                     case 1:
                         {
-                            objZAITZ.mdecZTAKosu = Conversions.ToDecimal(mRow["TAKOSU"]);
-                            objZAITZ.mdecZTADkei = Conversions.ToDecimal(Conversion.Int(mRow["TADKEI"]));
-                            objZAITZ.mdecZTADkeis = Conversions.ToDecimal(Conversion.Int(mRow["TADKEIS"]));
-                            objZAITZ.mdecZTAUkei = Conversions.ToDecimal(Conversion.Int(mRow["TAUKEI"]));
-                            objZAITZ.mdecZTAUkeis = Conversions.ToDecimal(Conversion.Int(mRow["TAUKEIS"]));
+                            objZAITZ.mdecZTAKosu = Conversions.ToDecimal(rowM["TAKOSU"]);
+                            objZAITZ.mdecZTADkei = Conversions.ToDecimal(Conversion.Int(rowM["TADKEI"]));
+                            objZAITZ.mdecZTADkeis = Conversions.ToDecimal(Conversion.Int(rowM["TADKEIS"]));
+                            objZAITZ.mdecZTAUkei = Conversions.ToDecimal(Conversion.Int(rowM["TAUKEI"]));
+                            objZAITZ.mdecZTAUkeis = Conversions.ToDecimal(Conversion.Int(rowM["TAUKEIS"]));
                             break;
                         }
 
                     case 2:
                         {
-                            objZAITZ.mdecZTAKosu = Conversions.ToDecimal(mRow["TYKOSU"]);
-                            objZAITZ.mdecZTADkei = Conversions.ToDecimal(Conversion.Int(mRow["TYDKEI"]));
-                            objZAITZ.mdecZTADkeis = Conversions.ToDecimal(Conversion.Int(mRow["TYDKEIS"]));
-                            objZAITZ.mdecZTAUkei = Conversions.ToDecimal(Conversion.Int(mRow["TYUKEI"]));
-                            objZAITZ.mdecZTAUkeis = Conversions.ToDecimal(Conversion.Int(mRow["TYUKEIS"]));
+                            objZAITZ.mdecZTAKosu = Conversions.ToDecimal(rowM["TYKOSU"]);
+                            objZAITZ.mdecZTADkei = Conversions.ToDecimal(Conversion.Int(rowM["TYDKEI"]));
+                            objZAITZ.mdecZTADkeis = Conversions.ToDecimal(Conversion.Int(rowM["TYDKEIS"]));
+                            objZAITZ.mdecZTAUkei = Conversions.ToDecimal(Conversion.Int(rowM["TYUKEI"]));
+                            objZAITZ.mdecZTAUkeis = Conversions.ToDecimal(Conversion.Int(rowM["TYUKEIS"]));
                             break;
                         }
 
@@ -385,7 +385,7 @@ namespace BK0711
                 }
             }
             objZAITZ = null;
-            return intTAFlan;
+            return intTAFlag;
         }
         /// <summary>
         /// 帳簿、期首、期間取得
