@@ -168,7 +168,6 @@ namespace BK0711
 				gint締日 = objSYSTM.mintSIMEBI;
 				gintSyohnTenpoLock = objSYSTM.mintSYOHN_LOCK;
 			}
-			objSYSTM = null;
 		}
 
 		// 四捨五入（整数）

@@ -171,8 +171,6 @@ namespace BK0711
 				blnReturn = false;
 			}
 
-			mFrm集計 = null;
-
 			return blnReturn;
 		}
 
@@ -284,7 +282,7 @@ namespace BK0711
 			// Only the first five values are stored, in slots 1 to 5. Extra values are ignored,
 			// and missing ones leave their slots unchanged.
 			int endIndex = Information.UBound(strData, 1);
-			for (i = (int)Information.LBound(strData, 1); i <= endIndex; i++)
+			for (i = Information.LBound(strData, 1); i <= endIndex; i++)
 			{
 				switch (i)
 				{
@@ -441,7 +439,7 @@ namespace BK0711
 
 		private void SubDtbTable_To_GdtbMain(int intType)
 		{
-			DataRow rowOut = default(DataRow);
+			DataRow rowOut;
 			int intRow = 0;
 			// 行カウンタ
 			int intRowMax = 0;
@@ -464,35 +462,32 @@ namespace BK0711
 					// 製品在庫情報
 					case 1:
 						subRowData_Bumon_Syori(intType, rowOut);
-
-						// 仕入情報
 						break;
+
+					// 仕入情報
 					case 2:
 						subRowData_Bumon_Syori(intType, rowOut);
-
-						// 中分類
 						break;
+
+					// 中分類
 					case 3:
 						subRowData_Main_Syori(intType, rowOut);
-
-						// 商品
 						break;
+
+					// 商品
 					case 4:
 						subRowData_Main_Syori(intType, rowOut);
 
 						break;
 				}
 			}
-
-			frmObjFrom = null;
 		}
 
 		// データテーブルへの追加処理（メイン）
 		private void subRowData_Main_Syori(int intType, DataRow dROW)
 		{
-			object[] arrKey = null;
-			DataRow RowM = default(DataRow);
-			arrKey = new object[4];
+			object[] arrKey = new object[4];
+			DataRow RowM;
 
 			//トータル用
 			ModBK0711_Main.gintTenpo = Conversions.ToInteger(dROW["GTENPO"]);
@@ -526,7 +521,7 @@ namespace BK0711
 
 				if (ModBK0711_Main.gintIniMATE == 2 & ModBK0711_Main.glngJan != 0)
 				{
-					subSyohn_Get(ModBK0711_Main.gintTenpo, ModBK0711_Main.glngJan, ref RowM);
+					subSyohn_Get(ModBK0711_Main.gintTenpo, ModBK0711_Main.glngJan, RowM);
 				}
 
 				subMain_UpDate(intType, RowM);
@@ -551,9 +546,9 @@ namespace BK0711
 					RowM["TYKOSU"] = Conversions.ToDecimal(RowM["TYKOSU"]) + ModBK0711_Main.gdecKosu;
 					RowM["TYUKEI"] = Conversions.ToDecimal(RowM["TYUKEI"]) + ModBK0711_Main.gdecUKEI;
 					RowM["TYUKEIS"] = Conversions.ToDecimal(RowM["TYUKEIS"]) + ModBK0711_Main.gdecUKEIS;
-
-					// 当月在庫用
 					break;
+
+				// 当月在庫用
 				case 4:
 					RowM["TAKOSU"] = Conversions.ToDecimal(RowM["TAKOSU"]) + ModBK0711_Main.gdecKosu;
 					RowM["TAUKEI"] = Conversions.ToDecimal(RowM["TAUKEI"]) + ModBK0711_Main.gdecUKEI;
@@ -566,7 +561,7 @@ namespace BK0711
 		private void subRowData_Bumon_Syori(int intType, DataRow dROW)
 		{
 			object[] arrKey = new object[2];
-			DataRow Rowb = default(DataRow);
+			DataRow Rowb;
 
 			// トータル用
 			ModBK0711_Main.gintTenpo = Conversions.ToInteger(dROW["GTENPO"]);
@@ -632,7 +627,7 @@ namespace BK0711
 			objCls.mudtBUMON[0].mintKAISYA = ModBK0711_Main.gintIni会社;
 			objCls.mudtBUMON[0].mintCD = intCD;
 
-			if (objCls.fnc部門_get() == true)
+			if (objCls.fnc部門_get())
 			{
 				// The stored rate is a percentage, so it is divided by 100 to give a fraction. For
 				// example, mdecGENKARITU 65 becomes 0.65. RITU gets the same value.
@@ -640,8 +635,6 @@ namespace BK0711
 
 				RowB["RITU"] = Conversions.ToDecimal(RowB["GENKARITU"]);
 			}
-
-			objCls = null;
 		}
 	}
 }

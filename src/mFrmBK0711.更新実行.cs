@@ -29,21 +29,20 @@ namespace BK0711
         // ******************************************************
         // 商品マスター取得
         // ******************************************************
-        private void subSyohn_Get(int intTenpo, long lngJan, ref DataRow RowM)
+        private void subSyohn_Get(int intTenpo, long lngJan, DataRow RowM)
         {
             // The shared product object is cleared and its slot 0 is filled with company, store
             // and JAN before the lookup.
-            var objS = ModBK0711_Main.gobjSyohn;
-            objS.mintSyohnTenpoLock = ModBK0711_Main.gintSyohnTenpoLock;
-            objS.sub商品_Clear_All();
             clsSYOHN.mclsSYOHN objSyohn = ModBK0711_Main.gobjSyohn;
+            objSyohn.mintSyohnTenpoLock = ModBK0711_Main.gintSyohnTenpoLock;
+            objSyohn.sub商品_Clear_All();
             int intINDEX = 0;
             objSyohn.mudtSYOHN[intINDEX].mintKAISYA = ModBK0711_Main.gintIni会社;
             objSyohn.mudtSYOHN[intINDEX].mintTENPO = intTenpo;
             objSyohn.mudtSYOHN[intINDEX].mlngCD = lngJan;
             // The product fields are copied only when the lookup succeeds. Otherwise RowM keeps
             // its column defaults.
-            if (ModBK0711_Main.gobjSyohn.fnc商品_get())
+            if (objSyohn.fnc商品_get())
             {
                 RowM["HINBAN"] = objSyohn.mudtSYOHN[intINDEX].mstrHINBAN;
                 RowM["COLONO"] = objSyohn.mudtSYOHN[intINDEX].mintCOLONO;
@@ -52,8 +51,6 @@ namespace BK0711
                 RowM["COLOR"] = objSyohn.mudtSYOHN[intINDEX].mstrCOLOR;
                 RowM["SSIZE"] = objSyohn.mudtSYOHN[intINDEX].mstrSSIZE;
             }
-
-            objS = null;
         }
         /// <summary>
         /// gdtbMain 作成
@@ -67,7 +64,6 @@ namespace BK0711
             ModBK0711_Main.gdtbMain.Dispose();
             ModBK0711_Main.gdtbMain = new DataTable();
             var argobjTbl1 = ModBK0711_Main.gdtbMain;
-            argobjTbl1.Clear();
             objKey[0] = argobjTbl1.Columns.Add("TENPO", typeof(int));
             argobjTbl1.Columns["TENPO"].DefaultValue = 0;
             objKey[1] = argobjTbl1.Columns.Add("BUMON", typeof(int));
@@ -114,7 +110,6 @@ namespace BK0711
             argobjTbl1.Columns["COLOR"].DefaultValue = "";
             argobjTbl1.Columns.Add("SSIZE", typeof(string));
             argobjTbl1.Columns["SSIZE"].DefaultValue = "";
-            argobjTbl1 = null;
         }
 
         /// <summary>
@@ -129,7 +124,6 @@ namespace BK0711
             ModBK0711_Main.gdtbBumonG.Dispose();
             ModBK0711_Main.gdtbBumonG = new DataTable();
             var argobjTbl1 = ModBK0711_Main.gdtbBumonG;
-            argobjTbl1.Clear();
             objKey[0] = argobjTbl1.Columns.Add("TENPO", typeof(int));
             argobjTbl1.Columns["TENPO"].DefaultValue = 0;
             objKey[1] = argobjTbl1.Columns.Add("BUMON", typeof(int));
@@ -143,7 +137,6 @@ namespace BK0711
             argobjTbl1.Columns["RITU"].DefaultValue = 0;
             argobjTbl1.Columns.Add("GENKARITU", typeof(decimal));
             argobjTbl1.Columns["GENKARITU"].DefaultValue = 0;
-            argobjTbl1 = null;
         }
         /// <summary>
         /// 売価還元処理 main
@@ -168,8 +161,7 @@ namespace BK0711
             decimal decUkei;
             int intBumon;
             DataRow rowBG;
-            int intI = 0;
-            for (intI = intI; intI <= ModBK0711_Main.gdtbBumonG.Rows.Count - 1; intI++)
+            for (int intI = 0; intI <= ModBK0711_Main.gdtbBumonG.Rows.Count - 1; intI++)
             {
                 rowBG = ModBK0711_Main.gdtbBumonG.Rows[intI];
                 intBumon = Conversions.ToInteger(rowBG["BUMON"]);
@@ -212,8 +204,7 @@ namespace BK0711
                 objM45.mintInKETA = 5;
                 objM45.sub4Out5In();
                 rowBG["RITU"] = objM45.mdecOutData;
-                objM45 = null;
-            }            // Next intI
+            }
         }
 
         private void subBumon_GRitu_To_gdtbMain()
@@ -225,8 +216,7 @@ namespace BK0711
             DataRow rowBG;
             object[] aobjKey = new object[2];
 
-            int intI = 0;
-            for (intI = intI; intI <= ModBK0711_Main.gdtbMain.Rows.Count - 1; intI++)
+            for (int intI = 0; intI <= ModBK0711_Main.gdtbMain.Rows.Count - 1; intI++)
             {
                 rowM = ModBK0711_Main.gdtbMain.Rows[intI];
                 intTenpo = Conversions.ToInteger(rowM["TENPO"]);
@@ -257,7 +247,7 @@ namespace BK0711
                 rowM["TYDKEI"] = ModBK0711_Main.Fnc4Out5In(Conversions.ToDecimal(rowM["TYUKEI"]) * decRitu);
                 rowM["TADKEIS"] = ModBK0711_Main.Fnc4Out5In(Conversions.ToDecimal(rowM["TAUKEIS"]) * decRitu);
                 rowM["TYDKEIS"] = ModBK0711_Main.Fnc4Out5In(Conversions.ToDecimal(rowM["TYUKEIS"]) * decRitu);
-            }            // Next intI
+            }
         }
         /// <summary>
         /// 画面初期化
@@ -325,15 +315,12 @@ namespace BK0711
                         return false;
                     }
                 }
-            }            // Next intI
-            objZAITZ = null;
+            }
 
             return blnReturn;
         }
         private int Fnc棚卸判定設定(DataRow rowM, int intBumon)
         {
-            // intRetuTana is never assigned after this line. The mode is what the method returns.
-            int intRetuTana = 0;
             int intTAFlag;
             object[] aobjKey = new object[1];
             DataRow rowB;
@@ -384,7 +371,6 @@ namespace BK0711
                         }
                 }
             }
-            objZAITZ = null;
             return intTAFlag;
         }
         /// <summary>
@@ -409,10 +395,7 @@ namespace BK0711
                 {
                     CntFP.mcntFPintPbar[1] = 7;
                     CntFP.cntsubFP_Disp(6);
-                    if (Fnc帳簿在庫取得())
-                    {
-                    }
-                    else
+                    if (!Fnc帳簿在庫取得())
                     {
                         blnReturn = false;
                     }
@@ -487,8 +470,6 @@ namespace BK0711
                 blnReturn = false;
             }
 
-            mFrm集計 = null;
-
             return blnReturn;
         }
         /// <summary>
@@ -547,8 +528,6 @@ namespace BK0711
             {
                 blnReturn = false;
             }
-
-            mFrm集計 = null;
 
             return blnReturn;
         }
@@ -628,8 +607,6 @@ namespace BK0711
                 blnReturn = false;
             }
 
-            mFrm集計 = null;
-
             return blnReturn;
         }
         /// <summary>
@@ -642,7 +619,7 @@ namespace BK0711
             DialogResult dlgAns;
             int intNum;
             string strMsg;
-            DataTable tbl = new DataTable();
+            DataTable tbl;
             DataView dataView;
             string strTblsortCol = " TENPO , BUMON , JAN , MKUBN ";
             strMsg = "棚卸更新処理を実行してもよいですか。？";
@@ -667,7 +644,6 @@ namespace BK0711
                         CntFP.mcntFPstrMsg = objC.mstrMsg_1;
                     }
 
-                    objC = null;
                     CntFP.cntsubFP_Disp(5);
 
                     // 棚卸データテーブル初期化
@@ -687,7 +663,6 @@ namespace BK0711
                     // gintDateK, the start of the period, must be set before the extract steps
                     // read it.
                     ModBK0711_Main.gintDateK = objDTM.mintStart年日付;
-                    objDTM = null;
                     // --------------------
                     sub店舗設定_To_gdtbTenpo();
                     CntFP.mcntFPintPbar[1] = 2;
@@ -814,7 +789,7 @@ namespace BK0711
                     // For example 20240331 becomes 2024/03/31.
                     ModBK0711_Main.gobjCommDB.psbログ出力(ModBK0711_Main.gstrPGMID + ",棚卸更新店舗 : " + Strings.Format(intTenpo, "00000") + ",棚卸更新日付 : " + Strings.Format(intDate, "0000/00/00") + ",担当者 : " + Strings.Format(Conversions.ToLong(ModBK0711_Main.gFrmプリント範囲.CntHP.mcntHP_NAME[8]), "#0"));
                 }
-            }            // Next intI
+            }
         }
     }
 }
