@@ -440,8 +440,8 @@ namespace BK0711
 		private void SubDtbTable_To_GdtbMain(int intType)
 		{
 			DataRow rowOut;
-			int intRow = 0;
 			// 行カウンタ
+			int intRow = 0;
 			int intRowMax = 0;
 
 			Frm集計明細.mFrm集計明細 frmObjFrom = ModBK0711_Main.gFrm集計明細;
@@ -477,7 +477,6 @@ namespace BK0711
 					// 商品
 					case 4:
 						subRowData_Main_Syori(intType, rowOut);
-
 						break;
 				}
 			}
